@@ -54,3 +54,22 @@ public class deleteServiceCompletedEventArgs : System.ComponentModel.AsyncComple
         }
     }
 }
+
+[System.ComponentModel.DesignerCategory("code")]
+[System.CodeDom.Compiler.GeneratedCode("wsdl", "2.0.50727.42")]
+[System.Diagnostics.DebuggerStepThrough]
+public class identifyUserCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+    private object[] results;
+    
+    internal identifyUserCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+            base(exception, cancelled, userState) {
+        this.results = results;
+    }
+    
+    public IdentifyUserResponse Result {
+        get {
+            this.RaiseExceptionIfNecessary();
+            return ((IdentifyUserResponse)(this.results[0]));
+        }
+    }
+}

@@ -480,32 +480,32 @@ namespace guardxcslib
 		/// Pinned at 499, directly after 498. Any member added to the block above would get 499,
 		/// the same value as this one. C# allows duplicate enum values, so the compiler raises no
 		/// error. The two names would then be equal and would resolve to the same text. The block
-		/// ends at WelmevexVerbindungDatenkarteHerstellenMobile = 522.
+		/// ends at MsavlicVerbindungDatenkarteHerstellenMobile = 522.
 		/// </summary>
-		WelmevexTarifWaehlen = 499,
-		WelmevexIhreEmail,
-		WelmevexBestellen,
-		WelmevexVollversionVorhanden,
-		WelmevexVollversionWurdeLizensiert,
-		WelmevexVollversionWurdeNichtLizensiert,
-		WelmevexVerbindungDatenkarteHerstellenMobileUndDSL,
-		WelmevexVerbindungNichtHergestellt,
-		WelmevexKeineVerbindungService,
-		WelmevexTarifBuchen,
-		WelmevexTarifGebucht,
-		WelmevexProduktNichtLizensiert,
-		WelmevexTarifNichtGebucht,
-		WelmevexTarifAuswaehlen,
-		WelmevexEmailFormat,
-		WelmevexWindowLizenz,
-		WelmevexWirklichProduktBestellen,
-		WelmevexVervollständigungEmail,
-		WelmevexSpeichern,
-		WelmevexBenutzerdatenAktualisiert,
-		WelmevexBenutzerdatenNichtAktualisiert,
-		WelmevexBenutzerdaten,
-		WelmevexAGB,
-		WelmevexVerbindungDatenkarteHerstellenMobile, //522
+		MsavlicTarifWaehlen = 499,
+		MsavlicIhreEmail,
+		MsavlicBestellen,
+		MsavlicVollversionVorhanden,
+		MsavlicVollversionWurdeLizensiert,
+		MsavlicVollversionWurdeNichtLizensiert,
+		MsavlicVerbindungDatenkarteHerstellenMobileUndDSL,
+		MsavlicVerbindungNichtHergestellt,
+		MsavlicKeineVerbindungService,
+		MsavlicTarifBuchen,
+		MsavlicTarifGebucht,
+		MsavlicProduktNichtLizensiert,
+		MsavlicTarifNichtGebucht,
+		MsavlicTarifAuswaehlen,
+		MsavlicEmailFormat,
+		MsavlicWindowLizenz,
+		MsavlicWirklichProduktBestellen,
+		MsavlicVervollständigungEmail,
+		MsavlicSpeichern,
+		MsavlicBenutzerdatenAktualisiert,
+		MsavlicBenutzerdatenNichtAktualisiert,
+		MsavlicBenutzerdaten,
+		MsavlicAGB,
+		MsavlicVerbindungDatenkarteHerstellenMobile, //522
 		/// <summary>
 		/// Pinned at 630, leaving 523 to 629 unused. The "ago" phrases come in three forms per
 		/// unit: 1, 2, and 3 or more. Minute, hour, day and month each get their own set.
@@ -531,12 +531,12 @@ namespace guardxcslib
 		Stunde_3_4,
 		Sekunde_2,
 		Sekunde_3_4,
-		WelmevexOnlineShopText,
-		WelmevexOnlineShopLink,
-		WelmevexCancel,
+		MsavlicOnlineShopText,
+		MsavlicOnlineShopLink,
+		MsavlicCancel,
 		/// <summary>
 		/// Last member, value 649. New members appended after it get 650 onward.
 		/// </summary>
-		WelmevexBookRate //649
+		MsavlicBookRate //649
 	};
 }

@@ -52,9 +52,9 @@ namespace soapclient.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Icon.
         /// </summary>
-        internal static System.Drawing.Icon main_icon_bravetra {
+        internal static System.Drawing.Icon main_icon_fl1av {
             get {
-                object obj = ResourceManager.GetObject("main_icon_bravetra", resourceCulture);
+                object obj = ResourceManager.GetObject("main_icon_fl1av", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
         }
@@ -62,9 +62,9 @@ namespace soapclient.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Icon.
         /// </summary>
-        internal static System.Drawing.Icon main_icon_zenrono {
+        internal static System.Drawing.Icon main_icon_msav {
             get {
-                object obj = ResourceManager.GetObject("main_icon_zenrono", resourceCulture);
+                object obj = ResourceManager.GetObject("main_icon_msav", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
         }
@@ -72,9 +72,9 @@ namespace soapclient.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Icon.
         /// </summary>
-        internal static System.Drawing.Icon main_icon_galvavik {
+        internal static System.Drawing.Icon main_icon_simav {
             get {
-                object obj = ResourceManager.GetObject("main_icon_galvavik", resourceCulture);
+                object obj = ResourceManager.GetObject("main_icon_simav", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
         }
@@ -82,9 +82,9 @@ namespace soapclient.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Icon.
         /// </summary>
-        internal static System.Drawing.Icon main_icon_dorvovo {
+        internal static System.Drawing.Icon main_icon_vimav {
             get {
-                object obj = ResourceManager.GetObject("main_icon_dorvovo", resourceCulture);
+                object obj = ResourceManager.GetObject("main_icon_vimav", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
         }
