@@ -238,7 +238,6 @@ namespace soapclient
             }
             else
             {
-                Application.Exit();
                 if (param == "SETUP" || param == "SILENT")
                 {
                     if (response.code == "NOT_AUTH")
@@ -263,6 +262,7 @@ namespace soapclient
                     }
                     else
                         MessageBox.Show(CLanguage.Get(vuText.MsavlicVerbindungNichtHergestellt), productName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Application.Exit();
                 }
             }
             return 0;
