@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using guardxcslib;
 using Xunit;
 
@@ -45,6 +46,45 @@ namespace soapclient.Tests
                 Assert.False(pipe.isFulllicense());
                 Assert.True(pipe.WriteSimpleCommand("LICENSE_DELETEALLFIRST"));
             }
+        }
+
+        [Fact]
+        public void OnlyOneScanIsTracked()
+        {
+            using (StandIns.Service())
+            {
+                CPipeMethods pipe = new CPipeMethods();
+                pipe.Open(".", 32772, 0);
+
+                Assert.False(pipe.stopScan("Systemscan"));
+                Assert.True(pipe.startScan("Systemscan", new[] { "C:\\", null }));
+                Assert.False(pipe.startScan("Systemscan", null));
+                Assert.True(pipe.getScanInfo("Systemscan"));
+                Assert.Equal(new[] { "1", "1200", "80" }, new[] { pipe.scanstatus, pipe.filesscanned, pipe.directoriesscanned });
+                Assert.True(pipe.stopScan("Systemscan"));
+                Assert.False(pipe.scanning);
+                // scanstatus ist noch "1": ein neuer Scan wird erst nach dem Zuruecksetzen angenommen
+                Assert.False(pipe.startScan("Systemscan", null));
+            }
+        }
+
+        [Fact]
+        public void ListsAndFilesComeFromTheService()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "soapclient-support.txt");
+            File.Delete(file);
+            using (StandIns.Service())
+            {
+                CPipeMethods pipe = new CPipeMethods();
+                pipe.Open(".", 32772, 0);
+
+                Assert.Equal(new[] { "Mobilfunk", "DSL-Verbindung" }, pipe.getRas());
+                Assert.Equal(new[,] { { "C:\\", "DRIVE" }, { "C:\\Programme", "DIR" } }, pipe.getTreePaths("C:\\"));
+                Assert.Equal("3600", pipe.getScanDuration("Systemscan"));
+                pipe.getSupportFile(file);
+                Assert.Equal(4099, pipe.getAppType());
+            }
+            Assert.Equal(File.ReadAllBytes(Path.Combine(StandIns.Root, "stubs", "guardxservice", "support.txt")), File.ReadAllBytes(file));
         }
 
         [Fact]
