@@ -566,9 +566,9 @@ namespace guardxcslib
             this.ReadReturnValue(ref return_val, ref return_txt);
             this.ReadTextData();
 
-            // The array size comes from LISTCOUNT before the status is checked. Reading stops at
+            // The array size comes from LISTCOUNT, or 0 when the status is not OK. Reading stops at
             // the first empty PATHn, so more entries than LISTCOUNT would overflow the array.
-            list_count = Convert.ToInt32(this.GetHashValue("LISTCOUNT"));
+            list_count = return_val == 100 ? Convert.ToInt32(this.GetHashValue("LISTCOUNT")) : 0;
             string[,] shares = new string[list_count, 2];                        
 
             if (return_val == 100)

@@ -333,6 +333,7 @@ namespace guardxcslib
 				int newWidth = (int)g.MeasureString(s, font).Width + vertScrollBarWidth;
 				if (width < newWidth) width = newWidth;
 			}
+			g.Dispose();
 			senderComboBox.DropDownWidth = width + 5;
 		}
 		#endregion

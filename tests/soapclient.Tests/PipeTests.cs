@@ -85,6 +85,17 @@ namespace soapclient.Tests
                 Assert.Equal(4099, pipe.getAppType());
             }
             Assert.Equal(File.ReadAllBytes(Path.Combine(StandIns.Root, "stubs", "guardxservice", "support.txt")), File.ReadAllBytes(file));
+
+            // Ohne Antworten meldet der Dienst "400 unknown command" und kein LISTCOUNT
+            string noReplies = Path.Combine(Path.GetTempPath(), "soapclient-noreplies.txt");
+            File.WriteAllText(noReplies, "");
+            using (StandIns.Service("\"" + noReplies + "\""))
+            {
+                CPipeMethods pipe = new CPipeMethods();
+                pipe.Open(".", 32772, 0);
+
+                Assert.Empty(pipe.getTreePaths("C:\\"));
+            }
         }
 
         [Fact]
