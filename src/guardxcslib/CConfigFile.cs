@@ -37,7 +37,7 @@ namespace guardxcslib
 					pipeClient.ReadLine(ref line);
 				}
 
-				if (return_val == 100)
+				if (return_val == AppFunctions.ReturnCode.OK)
 					document.LoadXml(xml.ToString());
 			}
 			catch

@@ -71,7 +71,7 @@ namespace guardxcslib
 			if (this.ReadReturnValue(ref return_val, ref return_txt))
 				this.ReadTextData();
 			
-			return (return_val == 100) ? true : false;
+			return return_val == AppFunctions.ReturnCode.OK;
 		}
 
 		public void getGuardXStatus()
@@ -187,7 +187,7 @@ namespace guardxcslib
             // until a line holding only "." ends the list.
             this.ReadLine(ref tmp);
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 while (tmp != ".")
                 {
@@ -230,7 +230,7 @@ namespace guardxcslib
 			this.ReadReturnValue(ref return_val, ref return_txt);
 			this.ReadTextData();
 			
-			if (return_val == 100)
+			if (return_val == AppFunctions.ReturnCode.OK)
 			{
 				scanning = true;
 				return true;
@@ -270,7 +270,7 @@ namespace guardxcslib
             this.ReadReturnValue(ref return_val, ref return_txt);
             this.ReadTextData();
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 return true;
             }
@@ -301,7 +301,7 @@ namespace guardxcslib
 			this.ReadReturnValue(ref return_val, ref return_txt);
 			this.ReadTextData();
 			
-			if (return_val == 100)
+			if (return_val == AppFunctions.ReturnCode.OK)
 			{
 				scanning = false;
 				return true;
@@ -327,7 +327,7 @@ namespace guardxcslib
             this.ReadReturnValue(ref return_val, ref return_txt);
             this.ReadTextData();
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 return true;
             }
@@ -355,7 +355,7 @@ namespace guardxcslib
 			
             // Once scanstatus is "0" the fields are frozen and false is returned, even if the
             // service answered.
-            if (return_val == 100 && scanstatus != "0")
+            if (return_val == AppFunctions.ReturnCode.OK && scanstatus != "0")
             {
 				scanstarted			= this.GetHashValue("SCAN_STARTED");
 				scanstatus			= this.GetHashValue("STATUS").ToUpper();
@@ -393,7 +393,7 @@ namespace guardxcslib
             this.ReadReturnValue(ref return_val, ref return_txt);
             this.ReadTextData();
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 scaninfo[(int)scanInfo.scanstarted] = this.GetHashValue("SCAN_STARTED");
                 scaninfo[(int)scanInfo.scanstatus] = this.GetHashValue("STATUS").ToUpper();
@@ -426,7 +426,7 @@ namespace guardxcslib
 			this.ReadReturnValue(ref return_val, ref return_txt);
 			this.ReadTextData();
 			
-			if (return_val == 100)
+			if (return_val == AppFunctions.ReturnCode.OK)
 			{
 				return true;
 			}
@@ -454,7 +454,7 @@ namespace guardxcslib
 			this.ReadReturnValue(ref return_val, ref return_txt);
 			this.ReadTextData();
 			
-			if (return_val == 100)
+			if (return_val == AppFunctions.ReturnCode.OK)
 			{
 				data[0] = this.GetHashValue("PROFILE_LAST");
 				data[1] = this.GetHashValue("PROFILE_NEXT");
@@ -480,7 +480,7 @@ namespace guardxcslib
 			this.ReadReturnValue(ref return_val, ref return_txt);
 			this.ReadTextData();
 			
-			if (return_val == 100)
+			if (return_val == AppFunctions.ReturnCode.OK)
 			{
 				return this.GetHashValue(profil);
 			}
@@ -511,7 +511,7 @@ namespace guardxcslib
             // Durations line up with the profiles by index, and all entries stay null on failure.
             string[] durations = new string[profiles.Length];
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 for (int i = 0; i < profiles.Length; i++)
                     durations[i] = this.GetHashValue( profiles[i] );
@@ -536,7 +536,7 @@ namespace guardxcslib
             this.ReadReturnValue(ref return_val, ref return_txt);
             this.ReadTextData();
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 return true;
             }
@@ -568,10 +568,10 @@ namespace guardxcslib
 
             // The array size comes from LISTCOUNT, or 0 when the status is not OK. Reading stops at
             // the first empty PATHn, so more entries than LISTCOUNT would overflow the array.
-            list_count = return_val == 100 ? Convert.ToInt32(this.GetHashValue("LISTCOUNT")) : 0;
+            list_count = return_val == AppFunctions.ReturnCode.OK ? Convert.ToInt32(this.GetHashValue("LISTCOUNT")) : 0;
             string[,] shares = new string[list_count, 2];                        
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 while (true) 
                 {
@@ -605,7 +605,7 @@ namespace guardxcslib
             this.ReadReturnValue(ref return_val, ref return_txt);
             this.ReadTextData();
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 if (this.WriteBinaryToFile(path) == false)
                     return false;
@@ -632,7 +632,7 @@ namespace guardxcslib
             this.ReadReturnValue(ref return_val, ref return_txt);
             this.ReadTextData();
 
-            if (return_val == 100)
+            if (return_val == AppFunctions.ReturnCode.OK)
             {
                 if (this.WriteBinaryToFile(path) == false)
                     return false;

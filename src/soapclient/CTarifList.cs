@@ -98,9 +98,9 @@ namespace soapclient
             llAgb.Location = new Point(llAgb.Location.X, currentLocationY);
             bUpdate.Location = new Point(bUpdate.Location.X, currentLocationY - 3);
             {
-                // Cancel and the shop link are only shown for app type 4102. Here the order button
+                // Cancel and the shop link are only shown for TORRIRIX. Here the order button
                 // moves right of Cancel and the terms link drops below the shop line.
-                if (CProgram.MY_APPTYPE == 4102)
+                if (CProgram.MY_APPTYPE == AppFunctions.APP_TYPE.TORRIRIX)
                 {
                     lOnlineShop.Visible = true;
                     lblOnlineShopLink.Visible = true;
