@@ -40,13 +40,11 @@ namespace guardxcslib
 		/// </summary>
 		static public string Get(vuText textid)
 		{
-			IntPtr dummy = IntPtr.Zero;
-
-			dummy = GetGuiLanguageString((int)textid);
+			IntPtr text = GetGuiLanguageString((int)textid);
 
 			// Copy the unmanaged string into a managed one, the DLL keeps
 			// ownership of its own buffer.
-			return Marshal.PtrToStringUni(dummy);
+			return Marshal.PtrToStringUni(text);
 
 		}
 

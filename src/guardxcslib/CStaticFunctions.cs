@@ -62,7 +62,7 @@ namespace guardxcslib
 				index2 = tmp3.LastIndexOf("\\");
 				tmp2 = tmp2.Remove(0, index2);
 
-				return path = tmp + "..." + tmp2;
+				return tmp + "..." + tmp2;
 			}
 			else
 			{

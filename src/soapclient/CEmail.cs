@@ -109,8 +109,7 @@ namespace soapclient
 		{
 			if (CProgram.isMail(tbEmail.Text))
 			{
-				DeleteServiceResponse response = new DeleteServiceResponse();
-				response = soapClient.setEmail(tbEmail.Text);
+				DeleteServiceResponse response = soapClient.setEmail(tbEmail.Text);
 				if (response.code == "OK")
 				{
 					MessageBox.Show(guardxcslib.CLanguage.Get(guardxcslib.vuText.MsavlicBenutzerdatenAktualisiert),guardxcslib.CLanguage.Get(guardxcslib.vuText.MsavlicBenutzerdaten).Replace("%pn",CProgram.productName));

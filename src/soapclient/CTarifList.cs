@@ -41,7 +41,6 @@ namespace soapclient
             Text = CLanguage.Get(vuText.MsavlicWindowLizenz).Replace("%pn", CProgram.productName);
             pipeClient = CProgram.pipeClient;
             soapClient = CProgram.soapClient;
-            tarifListe = new List<Tarif>();
             tarifListe = CProgram.getTariflist(tarife);
             InitializeComponent();
             tbEmail.Text = email;

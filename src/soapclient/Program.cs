@@ -314,23 +314,21 @@ namespace soapclient
         /// <returns>TarifList</returns>
         public static IList<Tarif> getTariflist(Object[] tarife)
         {
-            Object[] o = tarife;
-            IList<Tarif> la = new List<Tarif>();
-            foreach (Object[] op in o)
+            IList<Tarif> tarifList = new List<Tarif>();
+            foreach (Object[] tarifNodes in tarife)
             {
-                XmlElement[] nop = new XmlElement[3];
+                XmlElement[] elements = new XmlElement[3];
                 int count = 0;
-                foreach (Object  opp in op)
+                foreach (Object node in tarifNodes)
                 {
-                    if (opp is XmlElement)
-                        nop[count++] = opp as XmlElement;
+                    if (node is XmlElement)
+                        elements[count++] = node as XmlElement;
                 }
-                Tarif laa = new Tarif(nop);
-                la.Add(laa);
+                tarifList.Add(new Tarif(elements));
             }
 
 
-            return la;
+            return tarifList;
         }
 
         //-------------------------------------------------------------------------------------
