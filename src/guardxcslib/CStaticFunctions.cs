@@ -93,10 +93,10 @@ namespace guardxcslib
 
 		#region Convert Functions
 		/// <summary>
-		/// The input is whole seconds despite the method name, for example 93784 gives "1 Tage 2
-		/// Stunden". Bad or overflowing input gives the empty string.
+		/// The input is whole seconds, for example 93784 gives "1 Tage 2 Stunden". Bad or
+		/// overflowing input gives the empty string.
 		/// </summary>
-		public static string convertMSecToDurationString(string sekunden)
+		public static string convertSecToDurationString(string sekunden)
 		{
 			int ticksek;
 			int ticktag;
