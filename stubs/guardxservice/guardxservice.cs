@@ -1,6 +1,7 @@
 // Stand-in (stubs/) for the product's local security service, a host program that this
-// repository does not hold. It speaks the pipe protocol of shared/DESIGN.md on 127.0.0.1:32772
-// and answers each command from a replies file; it does no security work of its own.
+// repository does not hold. It speaks the pipe protocol of CPipeClient (src/guardxcslib) on
+// 127.0.0.1:32772 and answers each command from a replies file; it does no security work of
+// its own.
 // The licence check stays in force: LICENSE_SET and LICENSE_ADD are refused, GET_SERIAL
 // reports no full and no first licence, and -importlicense refuses the file.
 //
